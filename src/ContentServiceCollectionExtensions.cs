@@ -1,7 +1,6 @@
 using GALREVAN.ContentService.DB;
 using GALREVAN.ContentService.Entities;
 using GALREVAN.Framework.ApiUtils.Utils;
-using GALREVAN.Framework.Business.Entities;
 using GALREVAN.Framework.Cache.Integrations;
 using GALREVAN.Framework.Configuration;
 using Microsoft.AspNetCore.Http;

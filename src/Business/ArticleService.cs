@@ -1,0 +1,10 @@
+namespace GALREVAN.ContentService.Business;
+
+// Registered by RegisterArticleServiceComponents; nothing in this library calls it yet.
+public interface IArticleService
+{
+}
+
+public class ArticleService : IArticleService
+{
+}

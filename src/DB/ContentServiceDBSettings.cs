@@ -1,0 +1,6 @@
+namespace GALREVAN.ContentService.DB;
+
+public class ContentServiceDBSettings
+{
+    public string? ConnectionString { get; set; }
+}
