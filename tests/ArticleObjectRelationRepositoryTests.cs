@@ -18,19 +18,22 @@ public sealed class ArticleObjectRelationRepositoryTests : IDisposable
     private Task<IEnumerable<ArticleObjectRelation>> Save(params ArticleObjectRelation[] relations) =>
         Repository(x => x.SaveAsync(AppId, relations));
 
+    private static ArticleObjectRelation Relation(Guid articleId, Guid categoryId, int? order = null, DateTime? publishOnDate = null) =>
+        new() { ArticleId = articleId, CategoryId = categoryId, Order = order, PublishOnDate = publishOnDate };
+
     private static ArticleRelationQueryModel Page(int currentPage, int pageSize, string? sort = null) =>
         new() { CurrentPage = currentPage, PageSize = pageSize, Sort = sort };
 
     [Fact]
     public async Task SaveAsync_InsertsNewPairsAndUpdatesExistingOnes()
     {
-        var inserted = await Repository(x => x.SaveAsync(AppId, new ArticleObjectRelation { ArticleId = _article, CategoryId = _category, Order = 1 }));
+        var inserted = await Repository(x => x.SaveAsync(AppId, Relation(_article, _category, 1)));
         Assert.Equal(AppId, inserted.ApplicationId);
         Assert.NotEqual(default, inserted.CreatedOnDate);
 
         var updated = await Save(
             new ArticleObjectRelation { ArticleId = _article, CategoryId = _category, Order = 5, IsMainCategory = true },
-            new ArticleObjectRelation { ArticleId = _article, CategoryId = _other });
+            Relation(_article, _other));
 
         Assert.Equal(inserted.CreatedOnDate, updated.First().CreatedOnDate);
         var stored = (await Repository(x => x.GetCategoriesByArticleAsync(AppId, _article, Page(1, 10)))).Content;
@@ -44,10 +47,10 @@ public sealed class ArticleObjectRelationRepositoryTests : IDisposable
     {
         Guid first = Guid.NewGuid(), second = Guid.NewGuid(), third = Guid.NewGuid();
         await Save(
-            new ArticleObjectRelation { ArticleId = third, CategoryId = _category, Order = 2 },
-            new ArticleObjectRelation { ArticleId = second, CategoryId = _other, Order = 1, PublishOnDate = new DateTime(2024, 2, 1) },
-            new ArticleObjectRelation { ArticleId = first, CategoryId = _category, Order = 1, PublishOnDate = new DateTime(2024, 1, 1) },
-            new ArticleObjectRelation { ArticleId = _article, CategoryId = Guid.NewGuid(), Order = 0 });
+            Relation(third, _category, 2),
+            Relation(second, _other, 1, new DateTime(2024, 2, 1)),
+            Relation(first, _category, 1, new DateTime(2024, 1, 1)),
+            Relation(_article, Guid.NewGuid(), 0));
         Task<Pagination<ArticleObjectRelation>> Get(IEnumerable<Guid> categoryIds, ArticleRelationQueryModel query) =>
             Repository(x => x.GetArticlesByCategoryAsync(AppId, categoryIds, query));
 
@@ -70,9 +73,9 @@ public sealed class ArticleObjectRelationRepositoryTests : IDisposable
     public async Task GetCategoriesByArticleAsync_PagesTheArticlesCategories()
     {
         await Save(
-            new ArticleObjectRelation { ArticleId = _article, CategoryId = _category, Order = 2 },
-            new ArticleObjectRelation { ArticleId = _article, CategoryId = _other, Order = 1 },
-            new ArticleObjectRelation { ArticleId = Guid.NewGuid(), CategoryId = _category });
+            Relation(_article, _category, 2),
+            Relation(_article, _other, 1),
+            Relation(Guid.NewGuid(), _category));
 
         var page = await Repository(x => x.GetCategoriesByArticleAsync(AppId, _article, Page(1, 1)));
 
@@ -85,11 +88,11 @@ public sealed class ArticleObjectRelationRepositoryTests : IDisposable
     {
         Guid second = Guid.NewGuid(), third = Guid.NewGuid();
         await Save(
-            new ArticleObjectRelation { ArticleId = _article, CategoryId = _category },
-            new ArticleObjectRelation { ArticleId = _article, CategoryId = _other },
-            new ArticleObjectRelation { ArticleId = second, CategoryId = _category },
-            new ArticleObjectRelation { ArticleId = second, CategoryId = _other },
-            new ArticleObjectRelation { ArticleId = third, CategoryId = _other });
+            Relation(_article, _category),
+            Relation(_article, _other),
+            Relation(second, _category),
+            Relation(second, _other),
+            Relation(third, _other));
 
         Assert.NotNull(await Repository(x => x.DeleteAsync(AppId, _article, _category)));
         Assert.Null(await Repository(x => x.DeleteAsync(AppId, _article, _category)));
