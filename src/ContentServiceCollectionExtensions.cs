@@ -38,10 +38,10 @@ namespace GALREVAN.ContentService.Business
                         if (appId != null)
                         {
                             // The application id's string form is the settings key. A matching
-                            // entry replaces the default connection string as it stands, without
-                            // the blank check applied to the default.
+                            // entry replaces the default connection string unless it is blank,
+                            // the same check applied to the default.
                             var defaultCmsDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
-                            if (defaultCmsDBSetting != null)
+                            if (defaultCmsDBSetting != null && !string.IsNullOrWhiteSpace(defaultCmsDBSetting.ConnectionString))
                             {
                                 connectionString = defaultCmsDBSetting.ConnectionString;
                             }
@@ -85,7 +85,7 @@ namespace GALREVAN.ContentService.Business
                         if (appId != null)
                         {
                             var defaultCmsDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
-                            if (defaultCmsDBSetting != null)
+                            if (defaultCmsDBSetting != null && !string.IsNullOrWhiteSpace(defaultCmsDBSetting.ConnectionString))
                             {
                                 connectionString = defaultCmsDBSetting.ConnectionString;
                             }

@@ -7,10 +7,13 @@ namespace GALREVAN.ContentService.Tests;
 
 public class RegistrationTests
 {
+    private static readonly Guid BlankApplicationId = Guid.NewGuid();
+
     private static readonly Dictionary<string, string?> Settings = new()
     {
         ["ContentServiceDBSettings:Default:ConnectionString"] = "Data Source=default.db",
-        [$"ContentServiceDBSettings:{TestHost.ApplicationId}:ConnectionString"] = "Data Source=app.db"
+        [$"ContentServiceDBSettings:{TestHost.ApplicationId}:ConnectionString"] = "Data Source=app.db",
+        [$"ContentServiceDBSettings:{BlankApplicationId}:ConnectionString"] = " "
     };
 
     [Fact]
@@ -23,6 +26,10 @@ public class RegistrationTests
         Assert.Equal("Data Source=app.db", scope.ServiceProvider.GetRequiredService<ContentServiceDbContext>().Database.GetConnectionString());
         Assert.IsType<Img360InfoService>(scope.ServiceProvider.GetRequiredService<IImg360InfoService>());
         Assert.IsType<PlaceInfoService>(scope.ServiceProvider.GetRequiredService<IPlaceInfoService>());
+
+        TestHost.Request(provider, BlankApplicationId);
+        using var blank = provider.CreateScope();
+        Assert.Equal("Data Source=default.db", blank.ServiceProvider.GetRequiredService<ContentServiceDbContext>().Database.GetConnectionString());
     }
 
     [Fact]
@@ -39,6 +46,7 @@ public class RegistrationTests
 
         Assert.Equal("Data Source=app.db", ConnectionString(TestHost.ApplicationId));
         Assert.Equal("Data Source=default.db", ConnectionString(Guid.NewGuid()));
+        Assert.Equal("Data Source=default.db", ConnectionString(BlankApplicationId));
         Assert.Equal("Data Source=default.db", ConnectionString(null));
 
         using var single = TestHost.Build(new() { ["ContentServiceDBSettings:ConnectionString"] = "Data Source=single.db" });
