@@ -31,10 +31,10 @@ namespace GALREVAN.ContentService.Business
                     // GetService returns null when no accessor is registered, and HttpContext is
                     // null outside a request, such as in background work; both cases keep the
                     // default connection string.
-                    var httpContext = service.GetService<IHttpContextAccessor>();
-                    if (httpContext != null && httpContext.HttpContext?.Request != null)
+                    var httpContextAccessor = service.GetService<IHttpContextAccessor>();
+                    if (httpContextAccessor != null && httpContextAccessor.HttpContext?.Request != null)
                     {
-                        var appId = httpContext.HttpContext.Request.GetApplicationId();
+                        var appId = httpContextAccessor.HttpContext.Request.GetApplicationId();
                         if (appId != null)
                         {
                             // The application id's string form is the settings key. A matching
@@ -78,10 +78,10 @@ namespace GALREVAN.ContentService.Business
                 services.AddDbContext<ContentServiceDbContext>((service, x) =>
                 {
                     var connectionString = defaultContentServiceDBSetting.ConnectionString;
-                    var httpContext = service.GetService<IHttpContextAccessor>();
-                    if (httpContext != null && httpContext.HttpContext?.Request != null)
+                    var httpContextAccessor = service.GetService<IHttpContextAccessor>();
+                    if (httpContextAccessor != null && httpContextAccessor.HttpContext?.Request != null)
                     {
-                        var appId = httpContext.HttpContext.Request.GetApplicationId();
+                        var appId = httpContextAccessor.HttpContext.Request.GetApplicationId();
                         if (appId != null)
                         {
                             var defaultCmsDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
