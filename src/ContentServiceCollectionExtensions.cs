@@ -40,10 +40,10 @@ namespace GALREVAN.ContentService.Business
                             // The application id's string form is the settings key. A matching
                             // entry replaces the default connection string unless it is blank,
                             // the same check applied to the default.
-                            var defaultCmsDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
-                            if (defaultCmsDBSetting != null && !string.IsNullOrWhiteSpace(defaultCmsDBSetting.ConnectionString))
+                            var appContentServiceDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
+                            if (appContentServiceDBSetting != null && !string.IsNullOrWhiteSpace(appContentServiceDBSetting.ConnectionString))
                             {
-                                connectionString = defaultCmsDBSetting.ConnectionString;
+                                connectionString = appContentServiceDBSetting.ConnectionString;
                             }
                         }
                     }
@@ -84,10 +84,10 @@ namespace GALREVAN.ContentService.Business
                         var appId = httpContextAccessor.HttpContext.Request.GetApplicationId();
                         if (appId != null)
                         {
-                            var defaultCmsDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
-                            if (defaultCmsDBSetting != null && !string.IsNullOrWhiteSpace(defaultCmsDBSetting.ConnectionString))
+                            var appContentServiceDBSetting = configuration.GetSetting<ContentServiceDBSettings>(appId.ToString()!);
+                            if (appContentServiceDBSetting != null && !string.IsNullOrWhiteSpace(appContentServiceDBSetting.ConnectionString))
                             {
-                                connectionString = defaultCmsDBSetting.ConnectionString;
+                                connectionString = appContentServiceDBSetting.ConnectionString;
                             }
                         }
                     }
